@@ -44,9 +44,8 @@ namespace Galriro.SpotSale.T2
             // ToString uses the current culture. Under a culture whose decimal separator is not
             // '.', no point is found.
             string tmpStr = tmp.ToString();
-            // When IndexOf returns -1 the result is the whole length. For example, 100m gives 3 -
-            // (-1) - 1 = 3, not 0.
-            return tmpStr.Length - tmpStr.IndexOf(".") - 1;
+            // A value without a point, such as 100m, has no decimal places and gives 0.
+            return tmpStr.IndexOf(".") < 0 ? 0 : tmpStr.Length - tmpStr.IndexOf(".") - 1;
         }
 
         /// <summary>
@@ -459,7 +458,7 @@ namespace Galriro.SpotSale.T2
                 }
                 finally
                 {
-                    T2Helper.ChangeCMDDateTable(T2FuncCons.SubmitEntrust, dt);
+                    T2Helper.ChangeCMDDateTable(T2FuncCons.SaveFinanceOrder, dt);
 
                     UcfContext.T2.ReleaseT2Esbmsg(t2esb);
                 }
@@ -1644,9 +1643,8 @@ namespace Galriro.SpotSale.T2
                     {
                         DataRow row = dt.Rows[0];
 
-                        // Success here requires error_no to be empty or the column to be absent.
-                        // An error_no of "0" is treated as a failure.
-                        if (!row.Table.Columns.Contains("error_no") || row["error_no"].ToString() == "")
+                        // Success here is an empty error_no or "0", or no error_no column.
+                        if (!row.Table.Columns.Contains("error_no") || row["error_no"].ToString() == "" || row["error_no"].ToString() == "0")
                         {
                             result = IniOperate.GetContentStr(Privirio.SpotSale.CtrlContent.CNResource.LstT2Return, "RationReturn") + row["placing_no"];
                             retValue = true;
@@ -1744,7 +1742,7 @@ namespace Galriro.SpotSale.T2
                 }
                 finally
                 {
-                    T2Helper.ChangeCMDDateTable(T2FuncCons.SubmitCancel, dt);
+                    T2Helper.ChangeCMDDateTable(funcid, dt);
 
                     UcfContext.T2.ReleaseT2Esbmsg(t2esb);
                 }
