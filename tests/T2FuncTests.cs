@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Threading;
+using COM.Model;
 using Galriro.SpotSale.T2;
 using HSUCF.Communication;
 using HSUCF.WPF.Core;
@@ -182,6 +183,24 @@ namespace Tests
             string result;
             Assert.False(T2Func.SubmitDeliver("A1", "AU", 1m, "20261214", "", out result));
             Assert.Equal(expected, result);
+        }
+
+        [Fact]
+        public void SubmitDeliver_stops_waiting_when_no_reply_comes()
+        {
+            ManualResetEvent answer = new ManualResetEvent(false);
+            GlobalData.UserId = "U01";
+            UcfContext.T2.BackEnd = (funcid, request) => { answer.WaitOne(); return BackEnd.Table("status,settle_apply_no", "1", "D1"); };
+            string result;
+            Assert.False(T2Func.SubmitDeliver("A1", "AU", 1m, "20261214", "", out result));
+            Assert.Equal(PrivirioConfig.T2ReturnNull, result);
+
+            // The late reply of the call above must not answer the next one.
+            answer.Set();
+            Thread.Sleep(500);
+            BackEnd.Start(BackEnd.Table("status,error_info", "2", "库存不足"));
+            Assert.False(T2Func.SubmitDeliver("A1", "AU", 1m, "20261214", "", out result));
+            Assert.Equal("库存不足", result);
         }
 
         [Fact]

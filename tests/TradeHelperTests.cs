@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Threading;
 using COM.T2;
 using Galriro.SpotSale.T2;
 using Xunit;
@@ -43,6 +45,7 @@ namespace Tests
             Assert.Equal("F0", TradeHelper.FormatDecimalDigits(12m));
             Assert.Equal("F3", TradeHelper.FormatDecimalDigits(12.345m));
             Assert.Equal("F2", TradeHelper.FormatDecimalDigits(1.23456m));
+            InCommaCulture(() => Assert.Equal("F3", TradeHelper.FormatDecimalDigits(12.345m)));
         }
 
         [Fact]
@@ -50,6 +53,21 @@ namespace Tests
         {
             Assert.Equal(2, T2Func.GetPointNumber(12.50m));
             Assert.Equal(0, T2Func.GetPointNumber(100m));
+            InCommaCulture(() => Assert.Equal(2, T2Func.GetPointNumber(12.50m)));
+        }
+
+        private static void InCommaCulture(Action check)
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                check();
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }

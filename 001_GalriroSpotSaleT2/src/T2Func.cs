@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
+using System.Globalization;
 using System.Threading;
 using System.Windows;
 using COM.Model;
@@ -36,14 +37,13 @@ namespace Galriro.SpotSale.T2
 
 
         /// <summary>
-        /// Counts the characters after the first '.' in the decimal's default string form. Trailing
+        /// Counts the characters after the first '.' in the decimal's invariant string form. Trailing
         /// zeros kept in the decimal's scale are counted: 12.50m gives "12.50", so 5 - 2 - 1 = 2.
         /// </summary>
         public static int GetPointNumber(decimal tmp)
         {
-            // ToString uses the current culture. Under a culture whose decimal separator is not
-            // '.', no point is found.
-            string tmpStr = tmp.ToString();
+            // The invariant culture always writes '.' as the decimal separator.
+            string tmpStr = tmp.ToString(CultureInfo.InvariantCulture);
             // A value without a point, such as 100m, has no decimal places and gives 0.
             return tmpStr.IndexOf(".") < 0 ? 0 : tmpStr.Length - tmpStr.IndexOf(".") - 1;
         }
@@ -1161,12 +1161,16 @@ namespace Galriro.SpotSale.T2
                     t2esb.SystemNo = 2;
 
                     UcfContext.LogInfo(TradeHelper.GetTradeInfoStr(funcid, "SubmitDeliver", lsPara, lsParaData));
+                    // Clears the signal of a reply that came after an earlier call stopped waiting.
+                    deliverAre.Reset();
                     // GetDeliverDT is registered instead of a caller callback. The reply is picked
                     // up from dtDeliver.
                     UcfContext.T2.AsyncGetDataTable(t2esb, GetDeliverDT, lsPara, lsParaData);
-                    // The wait has no timeout and continues until GetDeliverDT runs.
-                    deliverAre.WaitOne();
-                    dt = dtDeliver;
+                    // Waits up to 10 s for GetDeliverDT; with no reply by then dt stays null.
+                    if (deliverAre.WaitOne(10000))
+                    {
+                        dt = dtDeliver;
+                    }
                     if (dt != null && dt.Rows.Count > 0)
                     {
                         DataRow row = dt.Rows[0];

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Collections;
+using System.Globalization;
 using HSUCF.Communication;
 using COM.Interface;
 using System.Collections.ObjectModel;
@@ -10,6 +11,7 @@ using COM.Model;
 using System.Windows;
 using System.Threading.Tasks;
 using HSUCF.WPF.Controls;
+using HSUCF.WPF.Core;
 using COM.XmlOperate;
 using COM.Model.TradeModel;
 
@@ -93,7 +95,7 @@ namespace COM.T2
         }
 
         /// <summary>
-        /// Picks a fixed-point format string from the decimal places in the price's default string
+        /// Picks a fixed-point format string from the decimal places in the price's invariant string
         /// form, for example 12.345 gives "F3" and 12 gives "F0".
         /// </summary>
         public static string FormatDecimalDigits(decimal price)
@@ -101,7 +103,7 @@ namespace COM.T2
             string strFormat = "F2";
             try
             {
-                string strPrice = price.ToString().Trim();
+                string strPrice = price.ToString(CultureInfo.InvariantCulture).Trim();
                 string strDigits = "";
 
                 //找小数点
@@ -336,6 +338,7 @@ namespace COM.T2
                 }
                 catch (System.Exception ex)
                 {
+                    UcfContext.LogError(ex.ToString());
                     return strResult;
                 }
                 return strResult;
