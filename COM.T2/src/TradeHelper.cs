@@ -118,8 +118,7 @@ namespace COM.T2
                     return "F0";
                 }
 
-                int digits = 0;
-                digits = strDigits.Length;
+                int digits = strDigits.Length;
 
                 switch (digits) {
                     case 1:
@@ -140,7 +139,7 @@ namespace COM.T2
                 }
                 return strFormat;
             }
-            catch (System.Exception ex)
+            catch (System.Exception)
             {
                 return strFormat;
             }

@@ -433,8 +433,7 @@ namespace Galriro.SpotSale.T2
                         else
                         {
                             // On failure this function reads the "message" column.
-                            string Info = row["message"].ToString();//message
-                            result = Info;
+                            result = row["message"].ToString();
                         }
                     }
                     else
@@ -1292,8 +1291,7 @@ namespace Galriro.SpotSale.T2
                         else
                         {
                             // Failures are read from error_info.
-                            string Info = row["error_info"].ToString();
-                            result = Info;
+                            result = row["error_info"].ToString();
                         }
                     }
                     else
@@ -1372,8 +1370,7 @@ namespace Galriro.SpotSale.T2
                         }
                         else
                         {
-                            string Info = row["error_info"].ToString();
-                            result = Info;
+                            result = row["error_info"].ToString();
                         }
                     }
                     else
@@ -1450,8 +1447,7 @@ namespace Galriro.SpotSale.T2
                         }
                         else
                         {
-                            string Info = row["error_info"].ToString();
-                            result = Info;
+                            result = row["error_info"].ToString();
                         }
                     }
                     else
@@ -1471,7 +1467,7 @@ namespace Galriro.SpotSale.T2
                 }
                 finally
                 {
-                    T2Helper.ChangeCMDDateTable(305658, dt);
+                    T2Helper.ChangeCMDDateTable(funcid, dt);
 
                     UcfContext.T2.ReleaseT2Esbmsg(t2esb);
                 }
@@ -1520,8 +1516,7 @@ namespace Galriro.SpotSale.T2
                         }
                         else
                         {
-                            string Info = row["error_info"].ToString();
-                            result = Info;
+                            result = row["error_info"].ToString();
                         }
 
                     }
@@ -1589,8 +1584,7 @@ namespace Galriro.SpotSale.T2
                         }
                         else
                         {
-                            string Info = row["error_info"].ToString();
-                            result = Info;
+                            result = row["error_info"].ToString();
                         }
                     }
                     else
@@ -1655,8 +1649,7 @@ namespace Galriro.SpotSale.T2
                         }
                         else
                         {
-                            string Info = row["error_info"].ToString();
-                            result = Info;
+                            result = row["error_info"].ToString();
                         }
                     }
                     else
@@ -1724,8 +1717,7 @@ namespace Galriro.SpotSale.T2
                         }
                         else
                         {
-                            string Info = row["error_info"].ToString();
-                            result = Info;
+                            result = row["error_info"].ToString();
                         }
 
                     }
