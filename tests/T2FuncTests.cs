@@ -22,33 +22,33 @@ namespace Tests
 
         public static IEnumerable<object[]> Queries()
         {
-            // 1. warehouse receipts
-            yield return Query(cb => T2Func.QueryReceipt("AU", 1, 5, cb), 305601, "user_id", "U01", "prod_code", "AU", "entrust_bs", 1, "position_str", 5, "request_num", 10);
-            yield return Query(cb => T2Func.QueryWhreceiptToStockAmount("AU", "R1", "3", cb), 305602, "user_id", "U01", "prod_code", "AU", "receipt_no", "R1", "receipt_num", "3");
-            // 2. financing
-            yield return Query(cb => T2Func.QueryFinance("20260101", "20261231", cb), 305603, "begin_date", "20260101", "end_date", "20261231", "page_no", 1, "request_num", 50);
-            yield return Query(cb => T2Func.FinanceEvaluate("AU", 300.5m, cb), 305604, "user_id", "U01", "money_type", "CNY", "prod_code", "AU", "evaluate_price", 300.5m);
-            yield return Query(cb => T2Func.FinanceMatch(1234.56m, "30", 0.5m, cb), 305605, "user_id", "U01", "finance_balance", 123456m, "finance_days", "30", "money_type", "CNY", "allow_gap_balance", 50m);
-            yield return Query(cb => T2Func.CancelFinanceMatch("B1", cb), 305606, "finance_batch_no", "B1");
-            // 4. account
-            yield return Query(cb => T2Func.QueryAsset(cb, "1"), 305610, "user_id", "U01", "password", "pwd123", "trade_mode", '7', "goods_mode", "1");
-            yield return Query(cb => T2Func.QueryHold("0", cb, 3), 305611, "user_id", "U01", "query_mode", "0", "request_num", 100, "position_str", 3);
-            yield return Query(cb => T2Func.QueryTodayOrder(cb, "1", 2), 305614, "user_id", "U01", "request_num", 100, "goods_mode", "1", "position_str", 2);
-            yield return Query(cb => T2Func.QueryTodayDeal(cb), 305615, "user_id", "U01", "request_num", 100, "position_str", 0);
-            yield return Query(cb => T2Func.QueryHistoryDeal("20260101", "20261231", cb), 305618, "user_id", "U01", "begin_date", "20260101", "end_date", "20261231", "query_mode", 0, "page_no", 1, "request_num", 100, "goods_mode", "7", "position_str", 0);
-            yield return Query(cb => T2Func.QueryCancel(cb, "1", 4), 305622, "user_id", "U01", "request_num", 100, "goods_mode", "1", "position_str", 4);
-            yield return Query(cb => T2Func.QueryInfo("A1", "AU", cb, "1"), 305616, "user_id", "U01", "trade_account", "A1", "prod_code", "AU", "goods_mode", "1");
-            yield return Query(cb => T2Func.GetMaxEntrust("A1", "AU", 300m, cb, "1"), 305640, "user_id", "U01", "trade_account", "A1", "prod_code", "AU", "entrust_price", 300m, "entrust_prop", "0", "goods_mode", "1");
-            yield return Query(cb => T2Func.GetGoodsInfo("AU", cb, "1"), 305641, "user_id", "U01", "prod_code", "AU", "goods_mode", "1");
-            // 5. subscription and placing
-            yield return Query(cb => T2Func.QueryCanApply("AU", cb), 305612, "user_id", "U01", "prod_code", "AU", "query_type", 1);
-            yield return Query(cb => T2Func.QueryApply(cb), 305613, "user_id", "U01", "query_type", 1, "request_num", 100);
-            yield return Query(cb => T2Func.QueryCanCancelApply(cb), 305613, "user_id", "U01", "query_type", 1, "request_num", 100);
-            yield return Query(cb => T2Func.QueryDirectPlace("AU", cb, "A1"), 305617, "user_id", "U01", "query_type", "0", "prod_code", "AU", "trade_account", "A1");
-            yield return Query(cb => T2Func.QueryMatch(20260101, 20261231, cb), 305619, "user_id", "U01", "begin_date", 20260101, "end_date", 20261231, "request_num", 100);
-            yield return Query(cb => T2Func.QueryLuck(20260101, 20261231, cb), 305620, "user_id", "U01", "begin_date", 20260101, "end_date", 20261231, "request_num", 100);
-            // 6. delivery
-            yield return Query(cb => T2Func.QueryDelivery("AU", "20260101", "20261231", "1", cb, 2), 305621, "user_id", "U01", "prod_code", "AU", "begin_date", "20260101", "end_date", "20261231", "request_num", 100, "settle_mode", "1", "position_str", 2);
+            // warehouse receipts
+            yield return Query(cb => T2Func.QueryReceipt("AU", 1, 5, cb), T2FuncCons.QueryReceipt, "user_id", "U01", "prod_code", "AU", "entrust_bs", 1, "position_str", 5, "request_num", 10);
+            yield return Query(cb => T2Func.QueryWhreceiptToStockAmount("AU", "R1", "3", cb), T2FuncCons.QueryWhreceiptToStockAmount, "user_id", "U01", "prod_code", "AU", "receipt_no", "R1", "receipt_num", "3");
+            // financing
+            yield return Query(cb => T2Func.QueryFinance("20260101", "20261231", cb), T2FuncCons.QueryFinance, "begin_date", "20260101", "end_date", "20261231", "page_no", 1, "request_num", 50);
+            yield return Query(cb => T2Func.FinanceEvaluate("AU", 300.5m, cb), T2FuncCons.FinanceEvaluate, "user_id", "U01", "money_type", "CNY", "prod_code", "AU", "evaluate_price", 300.5m);
+            yield return Query(cb => T2Func.FinanceMatch(1234.56m, "30", 0.5m, cb), T2FuncCons.FinanceMatch, "user_id", "U01", "finance_balance", 123456m, "finance_days", "30", "money_type", "CNY", "allow_gap_balance", 50m);
+            yield return Query(cb => T2Func.CancelFinanceMatch("B1", cb), T2FuncCons.FinanceMatchCancel, "finance_batch_no", "B1");
+            // account
+            yield return Query(cb => T2Func.QueryAsset(cb, "1"), T2FuncCons.QueryAsset, "user_id", "U01", "password", "pwd123", "trade_mode", '7', "goods_mode", "1");
+            yield return Query(cb => T2Func.QueryHold("0", cb, 3), T2FuncCons.QueryHold, "user_id", "U01", "query_mode", "0", "request_num", 100, "position_str", 3);
+            yield return Query(cb => T2Func.QueryTodayOrder(cb, "1", 2), T2FuncCons.QueryTodayOrder, "user_id", "U01", "request_num", 100, "goods_mode", "1", "position_str", 2);
+            yield return Query(cb => T2Func.QueryTodayDeal(cb), T2FuncCons.QueryTodayDeal, "user_id", "U01", "request_num", 100, "position_str", 0);
+            yield return Query(cb => T2Func.QueryHistoryDeal("20260101", "20261231", cb), T2FuncCons.QueryHistoryDeal, "user_id", "U01", "begin_date", "20260101", "end_date", "20261231", "query_mode", 0, "page_no", 1, "request_num", 100, "goods_mode", "7", "position_str", 0);
+            yield return Query(cb => T2Func.QueryCancel(cb, "1", 4), T2FuncCons.QueryCancelOrder, "user_id", "U01", "request_num", 100, "goods_mode", "1", "position_str", 4);
+            yield return Query(cb => T2Func.QueryInfo("A1", "AU", cb, "1"), T2FuncCons.QueryInfo, "user_id", "U01", "trade_account", "A1", "prod_code", "AU", "goods_mode", "1");
+            yield return Query(cb => T2Func.GetMaxEntrust("A1", "AU", 300m, cb, "1"), T2FuncCons.GetMaxEntrust, "user_id", "U01", "trade_account", "A1", "prod_code", "AU", "entrust_price", 300m, "entrust_prop", "0", "goods_mode", "1");
+            yield return Query(cb => T2Func.GetGoodsInfo("AU", cb, "1"), T2FuncCons.QueryGoodInfo, "user_id", "U01", "prod_code", "AU", "goods_mode", "1");
+            // subscription and placing
+            yield return Query(cb => T2Func.QueryCanApply("AU", cb), T2FuncCons.QueryCanApply, "user_id", "U01", "prod_code", "AU", "query_type", 1);
+            yield return Query(cb => T2Func.QueryApply(cb), T2FuncCons.QueryCancelApply, "user_id", "U01", "query_type", 1, "request_num", 100);
+            yield return Query(cb => T2Func.QueryCanCancelApply(cb), T2FuncCons.QueryCancelApply, "user_id", "U01", "query_type", 1, "request_num", 100);
+            yield return Query(cb => T2Func.QueryDirectPlace("AU", cb, "A1"), T2FuncCons.QueryConfirmAddition, "user_id", "U01", "query_type", "0", "prod_code", "AU", "trade_account", "A1");
+            yield return Query(cb => T2Func.QueryMatch(20260101, 20261231, cb), T2FuncCons.QueryMatch, "user_id", "U01", "begin_date", 20260101, "end_date", 20261231, "request_num", 100);
+            yield return Query(cb => T2Func.QueryLuck(20260101, 20261231, cb), T2FuncCons.QueryLuck, "user_id", "U01", "begin_date", 20260101, "end_date", 20261231, "request_num", 100);
+            // delivery
+            yield return Query(cb => T2Func.QueryDelivery("AU", "20260101", "20261231", "1", cb, 2), T2FuncCons.QueryDelivery, "user_id", "U01", "prod_code", "AU", "begin_date", "20260101", "end_date", "20261231", "request_num", 100, "settle_mode", "1", "position_str", 2);
         }
 
         [Theory]
@@ -75,19 +75,19 @@ namespace Tests
 
         public static IEnumerable<object[]> Submits()
         {
-            // 3. financing order
+            // financing order
             yield return Sub((out string r) => T2Func.SaveFinanceOrder("30", 1000m, 800m, 200m, "0.05", "S1", "CNY", "SYS", "1", "G1", "黄金", "M1", 300m, 2m, "A1", "B1", out r),
-                305607, BackEnd.Table("error_no,finance_batch_no", "0", "F9"), "融资下单成功，融资批次号：F9",
+                T2FuncCons.SaveFinanceOrder, BackEnd.Table("error_no,finance_batch_no", "0", "F9"), "融资下单成功，融资批次号：F9",
                 "user_id", "U01", "finance_days", "30", "balance", 1000m, "financer_balance", 800m, "trade_balance", 200m, "finance_rate", "0.05",
                 "settle_account", "S1", "money_type", "CNY", "src_sys", "SYS", "opera_type", "1", "good_no", "G1", "prod_name", "黄金",
                 "from_market", "M1", "entrust_price", 300m, "entrust_amount", 2m, "trade_account", "A1", "finance_batch_no", "B1");
-            // 6. delivery
+            // delivery
             yield return Sub((out string r) => T2Func.SubmitDeliver("A1", "AU", 5m, "20261214", "m", out r),
-                305630, BackEnd.Table("status,settle_apply_no", "1", "D7"), "交收成功！\r\n交收申请编号：D7",
+                T2FuncCons.SubmitDeliver, BackEnd.Table("status,settle_apply_no", "1", "D7"), "交收成功！\r\n交收申请编号：D7",
                 "user_id", "U01", "trade_account", "A1", "prod_code", "AU", "settle_amount", 5m, "settle_date", "20261214", "memo", "m");
-            // 7. orders
+            // orders
             yield return Sub((out string r) => T2Func.SubmitEntrust("A1", "AU", 10m, 300m, "0", "1", "2", out r),
-                305631, BackEnd.Table("error_no,entrust_no", "0", "E1"), "委托成功，委托编号：E1",
+                T2FuncCons.SubmitEntrust, BackEnd.Table("error_no,entrust_no", "0", "E1"), "委托成功，委托编号：E1",
                 "user_id", "U01", "trade_account", "A1", "prod_code", "AU", "entrust_amount", 10m, "entrust_price", 300m,
                 "entrust_prop", "0", "entrust_way", "1", "entrust_bs", "2", "trade_mode", "7", "password", "pwd123");
             yield return Sub((out string r) => T2Func.SubmitIntimeEntrust("A1", "AU", 10m, 300m, 1, out r),
@@ -95,22 +95,22 @@ namespace Tests
                 "user_id", "U01", "trade_account", "A1", "prod_code", "AU", "entrust_amount", 10m, "entrust_price", 300m,
                 "entrust_prop", '0', "entrust_bs", 1, "entrust_reference", "", "trade_mode", "7", "password", "pwd123");
             yield return Sub((out string r) => T2Func.SubmitIntimeEntrustFs("A1", "AU", 10m, "R1", "3", 300m, out r),
-                305632, BackEnd.Table("error_no,entrust_no", "", "E3"), "委托成功，委托编号：E3",
+                T2FuncCons.SubmitEntrustFs, BackEnd.Table("error_no,entrust_no", "", "E3"), "委托成功，委托编号：E3",
                 "user_id", "U01", "trade_account", "A1", "prod_code", "AU", "entrust_amount", 10m, "receipt_no", "R1", "receipt_num", "3", "entrust_price", 300m);
-            // 8. cancel
+            // cancel
             yield return Sub((out string r) => T2Func.SubmitCancel("A1", "E1", out r),
-                305633, BackEnd.Table("error_no,entrust_no", "0", "E1"), "委托成功，委托编号：E1",
+                T2FuncCons.SubmitCancel, BackEnd.Table("error_no,entrust_no", "0", "E1"), "委托成功，委托编号：E1",
                 "user_id", "U01", "trade_account", "A1", "entrust_no", "E1", "trade_mode", "7", "password", "pwd123");
-            // 9. subscription
+            // subscription
             yield return Sub((out string r) => T2Func.SubmitApply("A1", "AU", 10m, 300m, out r),
-                305634, BackEnd.Table("error_no,subscribe_no", "0", "S1"), "申购成功，申购编号：S1",
+                T2FuncCons.SubmitApply, BackEnd.Table("error_no,subscribe_no", "0", "S1"), "申购成功，申购编号：S1",
                 "user_id", "U01", "trade_account", "A1", "prod_code", "AU", "entrust_amount", 10m, "entrust_price", 300m,
                 "entrust_prop", 3, "trade_mode", "7", "password", "pwd123");
             yield return Sub((out string r) => T2Func.SubmitRation("A1", "P1", "AU", 10m, out r),
-                305635, BackEnd.Table("error_no,placing_no", "0", "P1"), "配售成功，配售编号：P1",
+                T2FuncCons.SubmitRation, BackEnd.Table("error_no,placing_no", "0", "P1"), "配售成功，配售编号：P1",
                 "user_id", "U01", "trade_account", "A1", "placing_no", "P1", "prod_code", "AU", "entrust_amount", 10m);
             yield return Sub((out string r) => T2Func.SubmitKillApply("A1", "AU", out r),
-                305636, BackEnd.Table("error_no,subscribe_no", "0", "S1"), "申购撤单成功，申购编号：S1",
+                T2FuncCons.SubmitApplyCancel, BackEnd.Table("error_no,subscribe_no", "0", "S1"), "申购撤单成功，申购编号：S1",
                 "user_id", "U01", "trade_account", "A1", "prod_code", "AU", "entrust_prop", '2', "trade_mode", "7", "password", "pwd123");
         }
 
